@@ -28,7 +28,7 @@ namespace Calbedex.Shared.Util {
         }
 
         public static LanguageEncoding Encode(string key, params object[] arguments) {
-            var encoding = new LanguageEncoding() { Key = key };
+            var encoding = new LanguageEncoding() { Key = key, IsEncoded = true };
             int idx = 0;
             foreach (var arg in arguments.ToArray()) {
                 if (arg is DateTime dt) {

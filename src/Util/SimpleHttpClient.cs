@@ -21,7 +21,7 @@ namespace Calbedex.Shared.Util {
         HttpClient client;
 
         public SimpleHttpClient() {
-            client = new HttpClient(new HttpClientHandler());
+            client = new HttpClient(new HttpClientHandler()) { Timeout = Timeout.InfiniteTimeSpan };
         }
         ~SimpleHttpClient() {
             Dispose();
@@ -70,7 +70,7 @@ namespace Calbedex.Shared.Util {
                 // Each continuation needs its own copy of the index to fill its own slot.
                 int localidx = i++;
                 var urlfinal = url;
-                var task = client.GetByteArrayAsync(urlfinal).ContinueWith((bytetask) => {
+                var task = client.GetByteArrayAsync(urlfinal, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((bytetask) => {
                     try {
                         if (bytetask.Exception != null) {
                             throw Flatten(bytetask.Exception);
@@ -131,7 +131,7 @@ namespace Calbedex.Shared.Util {
                 throw new Exception("HttpClient has been disposed");
             }
 
-            var task = client.GetStreamAsync(url).ContinueWith((streamtask) => {
+            var task = client.GetStreamAsync(url, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((streamtask) => {
                 bool isRetryable = true;
                 try {
                     if (streamtask.Exception != null) {
