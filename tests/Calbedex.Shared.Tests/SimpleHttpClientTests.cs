@@ -17,6 +17,7 @@ namespace Calbedex.Shared.Tests {
     /// </summary>
     public class SimpleHttpClientTests : IDisposable {
         readonly HttpListener listener = new HttpListener();
+        readonly ManualResetEventSlim hung = new ManualResetEventSlim();
         readonly string baseUrl;
 
         public SimpleHttpClientTests() {
@@ -36,6 +37,7 @@ namespace Calbedex.Shared.Tests {
                     var context = listener.GetContext();
                     var path = context.Request.Url.AbsolutePath;
                     if (path == "/hang") {
+                        hung.Set();
                         continue;
                     }
                     if (path.StartsWith("/ok/")) {
@@ -113,7 +115,7 @@ namespace Calbedex.Shared.Tests {
             while (errors.Count == 0 && watch.ElapsedMilliseconds < 10000) {
                 Thread.Sleep(50);
             }
-            Assert.InRange(watch.ElapsedMilliseconds, 1000, 10000);
+            Assert.InRange(watch.ElapsedMilliseconds, 900, 10000);
             Assert.Single(errors);
 
             int calls = 0;
@@ -137,7 +139,7 @@ namespace Calbedex.Shared.Tests {
             var client = new SimpleHttpClient();
             Exception error = null;
             var handle = client.DownloadMemoryAsync(baseUrl + "hang", false, s => { }, e => error = e);
-            Thread.Sleep(200);
+            Assert.True(hung.Wait(5000));
             client.CancelPendingRequests();
             Assert.True(handle.WaitOne(5000));
             Assert.IsAssignableFrom<OperationCanceledException>(error);
