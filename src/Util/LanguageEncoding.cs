@@ -144,10 +144,13 @@ namespace Calbedex.Shared.Util {
                 return val.Substring(1, val.Length - 2);
             } else if (val.StartsWith("date(") && val.EndsWith(")")) {
                 var first = "date(".Length;
-                return DateTime.ParseExact(val.Substring(first, val.Length - 1 - first), "s",
-                    System.Globalization.CultureInfo.InvariantCulture);
+                if (DateTime.TryParseExact(val.Substring(first, val.Length - 1 - first), "s",
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date)) {
+                    return date;
+                }
+                return null;
             } else {
-                throw new NotImplementedException();
+                return null;
             }
         }
 

@@ -146,15 +146,20 @@ namespace Calbedex.Shared.Util {
                     } catch (DownloadFailureAllowRetryException) {
                         isRetryable = true;
                         throw; // but dont catch this next time around
+                    } finally {
+                        stream.Dispose();
                     }
-
-                    stream.Dispose();
                 } catch (Exception e) {
                     try {
                         if (retries > 0 && isRetryable) {
                             // Blocks this continuation's thread for the one-second delay.
                             Task.Delay(1000).Wait();
-                            DownloadStreamAsync(url, successHandler, errorHandler, retries - 1);
+                            try {
+                                DownloadStreamAsync(url, successHandler, errorHandler, retries - 1);
+                            } catch (Exception) {
+                                // The client was disposed during the delay, so report the failure.
+                                errorHandler?.Invoke(e);
+                            }
                         } else {
                             if (errorHandler != null) {
                                 errorHandler(e);

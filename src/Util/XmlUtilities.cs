@@ -20,7 +20,8 @@ namespace Calbedex.Shared.Util {
             new KeyValuePair<string, string>("\x13", " "),
         };
         /// <summary>
-        /// A negated class: every match is a character outside the listed allowed ranges.
+        /// Every match is a character outside the listed allowed ranges, or a
+        /// surrogate half that is not part of a pair.
         /// </summary>
         static string invalidChars =
         @"[^" +
@@ -29,8 +30,9 @@ namespace Calbedex.Shared.Util {
             @"\x0D" + // == #xD == 13 == carriage Return
             @"\x20-\uD7FF" + // Since we are using the unencoded string as input we have to account for these two extra characters
             @"\uE000-\uFFFD" +
-            @"\u10000-\u10FFFF" +
-        @"]";
+            @"\uD800-\uDFFF" + // #x10000-#x10FFFF arrive as surrogate pairs; lone halves are matched below
+        @"]" +
+        @"|[\uD800-\uDBFF](?![\uDC00-\uDFFF])|(?<![\uD800-\uDBFF])[\uDC00-\uDFFF]";
 
         /// <summary>
         /// False if any replacement source is present or any character matches the disallowed

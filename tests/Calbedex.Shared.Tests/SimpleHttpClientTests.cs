@@ -120,9 +120,11 @@ namespace Calbedex.Shared.Tests {
 
             int calls = 0;
             Exception final = null;
-            await client.DownloadStreamAsync(baseUrl + "ok/x", s => { calls++; throw new InvalidOperationException(); }, e => final = e, 3);
+            Stream stream = null;
+            await client.DownloadStreamAsync(baseUrl + "ok/x", s => { calls++; stream = s; throw new InvalidOperationException(); }, e => final = e, 3);
             Assert.Equal(1, calls);
             Assert.IsType<InvalidOperationException>(final);
+            Assert.False(stream.CanRead);
         }
 
         [Fact]

@@ -113,7 +113,8 @@ namespace Calbedex.Shared.Tests {
             Assert.True(XmlUtilities.IsXmlSafe("plain\ttext\r\n"));
             Assert.False(XmlUtilities.IsXmlSafe("bad\x01"));
             Assert.False(XmlUtilities.IsXmlSafe("“quoted”"));
-            Assert.Equal("a\r\nb \"c\"d", XmlUtilities.MakeXmlSafe("a\vb\x13“c”d\x01"));
+            Assert.True(XmlUtilities.IsXmlSafe("emoji 😀"));
+            Assert.Equal("a\r\nb \"c\"d😀", XmlUtilities.MakeXmlSafe("a\vb\x13“c”d\x01😀\uD800"));
             Assert.Equal("a<br>b<br>c", XmlUtilities.MakeXmlSafe("a\vb&#xB;c", XmlUtilities.GetHtmlNewLine()));
             Assert.Null(XmlUtilities.MakeXmlSafe(null));
             Assert.Equal("&lt;a href=&quot;x&quot;&gt;&amp;&apos;", XmlUtilities.EscapeXmlString("<a href=\"x\">&'"));
