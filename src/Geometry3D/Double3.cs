@@ -215,8 +215,7 @@ namespace Calbedex.Shared.Geometry3D {
         /// </summary>
         public static Double3 Parse(string s) {
             try {
-                Double3 res;
-                res = new Double3();
+                var res = new Double3();
                 var parts = s.Split(dtok);
                 res.X = Double.Parse(parts[0], Globals.nfi);
                 res.Y = Double.Parse(parts[1], Globals.nfi);

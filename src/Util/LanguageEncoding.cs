@@ -89,8 +89,7 @@ namespace Calbedex.Shared.Util {
                     if (arguments.ContainsKey(argidx)) {
                         return new LanguageEncoding() { Key = encodedText };
                     }
-                    var pvalue = pair.Value.Value;
-                    arguments.Add(argidx, pvalue);
+                    arguments.Add(argidx, pair.Value.Value);
                 }
             }
             if (string.IsNullOrWhiteSpace(key)) {

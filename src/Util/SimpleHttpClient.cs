@@ -69,8 +69,7 @@ namespace Calbedex.Shared.Util {
             foreach (var url in urls) {
                 // Each continuation needs its own copy of the index to fill its own slot.
                 int localidx = i++;
-                var urlfinal = url;
-                var task = client.GetByteArrayAsync(urlfinal, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((bytetask) => {
+                client.GetByteArrayAsync(url, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((bytetask) => {
                     try {
                         if (bytetask.Exception != null) {
                             throw Flatten(bytetask.Exception);
@@ -131,7 +130,7 @@ namespace Calbedex.Shared.Util {
                 throw new Exception("HttpClient has been disposed");
             }
 
-            var task = client.GetStreamAsync(url, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((streamtask) => {
+            return client.GetStreamAsync(url, new CancellationTokenSource(TimeoutMS).Token).ContinueWith((streamtask) => {
                 bool isRetryable = true;
                 try {
                     if (streamtask.Exception != null) {
@@ -170,7 +169,6 @@ namespace Calbedex.Shared.Util {
                     }
                 }
             });
-            return task;
         }
 
     }

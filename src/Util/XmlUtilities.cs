@@ -44,8 +44,7 @@ namespace Calbedex.Shared.Util {
                     return false;
                 }
             }
-            string validateString = invalidChars;
-            return !Regex.IsMatch(value, validateString);
+            return !Regex.IsMatch(value, invalidChars);
         }
         public static string MakeXmlSafe(string value, string customNewLine = null) {
             if(value == null) {
@@ -57,13 +56,10 @@ namespace Calbedex.Shared.Util {
                 if(customNewLine != null && repl == newLineIdentifier) {
                     repl = customNewLine;
                 }
-                var search = replacement.Key;
-                value = value.Replace(search, repl);
+                value = value.Replace(replacement.Key, repl);
             }
-            string validateString = invalidChars;
             // Disallowed characters are removed, not replaced.
-            var ret = Regex.Replace(value, validateString, "");
-            return ret;
+            return Regex.Replace(value, invalidChars, "");
         }
         public static string GetHtmlNewLine() {
             return "<br>";
