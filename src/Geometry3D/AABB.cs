@@ -36,7 +36,7 @@ namespace Calbedex.Shared.Geometry3D {
         /// as 1.3.
         /// </summary>
         public override string ToString() {
-            return 									Min.X.ToString("0.#", Globals.nfi) + "," + 
+            return Min.X.ToString("0.#", Globals.nfi) + "," + 
                 Min.Y.ToString("0.#", Globals.nfi) + "," + 
                 Min.Z.ToString("0.#", Globals.nfi) + "," + 
                 Max.X.ToString("0.#", Globals.nfi) + "," + 

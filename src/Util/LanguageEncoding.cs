@@ -99,8 +99,7 @@ namespace Calbedex.Shared.Util {
         }
 
         static IEnumerable<string> ConvertToString(IEnumerable<object> arguments) {
-            foreach (
-                var argument in arguments) {
+            foreach (var argument in arguments) {
                 yield return ConvertToString(argument);
             }
         }
