@@ -160,7 +160,7 @@ namespace Calbedex.Shared.Geometry3D {
     /// </summary>
     public static Float3 Parse( String s ) {
       try {
-        Float3 r; String[] ss = s.Split( ar );
+        Float3 r; String[] ss = s.Split( separators );
         r.X = float.Parse( ss[0], Globals.nfi );
         r.Y = float.Parse( ss[1], Globals.nfi );
         r.Z = float.Parse( ss[2], Globals.nfi );
@@ -170,7 +170,7 @@ namespace Calbedex.Shared.Geometry3D {
       // ArgumentException carrying the input text.
       throw new ArgumentException( "Can not convert '" + s + "' to type Float3" );
     }
-    static char[] ar = new char[] { ',', '\r', '\t', ' ' };
+    static char[] separators = new char[] { ',', '\r', '\t', ' ' };
   }
  // public struct Float3
 

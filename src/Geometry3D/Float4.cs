@@ -104,7 +104,7 @@ namespace Calbedex.Shared.Geometry3D {
     /// </summary>
     public static Float4 Parse( String s ) {
       try {
-        Float4 r; String[] ss = s.Split( ar );
+        Float4 r; String[] ss = s.Split( separators );
         r.X = float.Parse( ss[0], Globals.nfi );
         r.Y = float.Parse( ss[1], Globals.nfi );
         r.Z = float.Parse( ss[2], Globals.nfi );
@@ -114,7 +114,7 @@ namespace Calbedex.Shared.Geometry3D {
       // Every parse failure, including a null s, becomes ArgumentException.
       throw new ArgumentException( "Can not convert '" + s + "' to type Float4" );
     }
-    static char[] ar = new char[] { ',', '\r', '\t', ' ' };
+    static char[] separators = new char[] { ',', '\r', '\t', ' ' };
   }
  // public struct Float4
  

@@ -56,13 +56,13 @@ namespace Calbedex.Shared.Util {
                 throw new ArgumentException("Could not encode and decode to the same: " + encoded);
             }
             foreach (var arg in decoding.Arguments) {
-                var arguvs = arguments[arg.Key];
+                var original = arguments[arg.Key];
                 // Decoded strings keep newlines as the two characters \n, so the original is
                 // escaped the same way before comparing.
-                if (arguvs is string) {
-                    arguvs = EncodeString((string)arguvs);
+                if (original is string) {
+                    original = EncodeString((string)original);
                 }
-                if (!arguvs.Equals(arg.Value)) {
+                if (!original.Equals(arg.Value)) {
                     throw new ArgumentException("Could not encode and decode to the same: " + encoded);
                 }
             }
